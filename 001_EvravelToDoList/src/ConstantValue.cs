@@ -70,14 +70,14 @@ namespace Evravel.ToDoList
         /// </summary>
         public static readonly CultureInfo ConstCulture = new CultureInfo("");    
         /// <summary>
-        /// Directory of the executing assembly, with a trailing backslash so a file name can be
+        /// Directory of the executing assembly, with a trailing slash so a file name can be
         /// appended directly.
         /// </summary>
-        public static string AppPath = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase.ToString()) + "\\";
+        public static string AppPath = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location) + "/";
         /// <summary>
-        /// Computed when the class is first used, which makes a native shell call.
+        /// Computed when the class is first used, from the environment's application-data folder.
         /// </summary>
-        public static string DefaultSavePath = getSpecialFolderPath(CSIDL.CSIDL_APPDATA) + "\\Evravel\\TodoList\\";
+        public static string DefaultSavePath = Environment.GetFolderPath((Environment.SpecialFolder)CSIDL.CSIDL_APPDATA) + "/Evravel/TodoList/";
 
         public static string productvertion = "1.2.0, Build 388";
 

@@ -2,8 +2,6 @@ using System.IO;
 using System.Windows.Forms;
 using System.Reflection;
 using System.Drawing;
-using OpenNETCF.Windows.Forms;
-using OpenNETCF.Drawing;
 
 
 namespace Evravel.ToDoList
@@ -23,7 +21,7 @@ namespace Evravel.ToDoList
              public static int Remindtime = 300; //5 minutes
              public static bool Notification = true;
              public static bool NotifyByRing = true;
-             public static string WaveFileName = @"Music\Alarm1.wav";
+             public static string WaveFileName = @"Music/Alarm1.wav";
 
         public static int Additem = 3;
 
@@ -35,6 +33,6 @@ namespace Evravel.ToDoList
              }
 
         public static readonly string AppPath
-            = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase.ToString()) + @"\";
+            = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + @"/";
     }
 }

@@ -222,8 +222,8 @@ namespace Evravel.ToDoList
         }
 
         /// <summary>
-        /// Stops the timer when the pop-up reports it has finished, and passes its items on through
-        /// NotifyDone.
+        /// Stops the timer when the pop-up reports it has finished, passes its items on through
+        /// NotifyDone, then arms it again for what is left, delayed reminders included.
         /// </summary>
         private void NotifyPanel_NotifyEventEnd(object sender, NotifiesEventArgs args)
         {
@@ -233,7 +233,7 @@ namespace Evravel.ToDoList
             {                
                 NotifyDone(null, args);
             }
-
+            GetNextNotify();
         }
         /// <summary>
         /// A zero or negative wait means nothing is pending, so the timer stays off.

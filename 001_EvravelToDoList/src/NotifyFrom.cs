@@ -1,9 +1,7 @@
 using System;
 using System.Windows.Forms;
 using Evravel.ToDoList;
-using OpenNETCF.Drawing;
 using OpenNETCF.Media;
-using OpenNETCF.Windows.Forms;
 
 
 namespace Evravel.ToDoList

@@ -287,7 +287,6 @@ namespace Evravel.ToDoList
                         newdate = new DateTime(m_beginTime.Year + counts * m_IntervalValue, m_beginTime.Month, day);
 
                     m_tmLastTime = newdate + m_beginTime.TimeOfDay;
-                    m_tmLastTime += GetIntervalTimeSpan();
                 }
                 else if (m_IntervalUnit == enuTimeUnit.Month)
                 {
@@ -320,19 +319,17 @@ namespace Evravel.ToDoList
                         newdate = new DateTime(tmpTime.Year, tmpTime.Month, day1);
 
                     TmLastTime = newdate + m_beginTime.TimeOfDay;
-                    m_tmLastTime += GetIntervalTimeSpan();
                 }
                 else
                 {
                     // Fixed-length units: step forward in whole intervals until the time passes
                     // now. Example: last 08:00, now 10:30, interval 1 hour: 150 / 60 = 2, so tmp
-                    // is 3 hours and the time becomes 11:00 before the next line.
+                    // is 3 hours and the time becomes 11:00.
                     TimeSpan totalMinute = DateTime.Now - TmLastTime;
                     int perInterval = (int)GetTimeSpan(m_IntervalValue, m_IntervalUnit).TotalMinutes;
                     int count = (int)totalMinute.TotalMinutes / perInterval;
                     TimeSpan tmp = TimeSpan.FromMinutes(perInterval * (count + 1));
                     m_tmLastTime += tmp;
-                    m_tmLastTime += GetIntervalTimeSpan();
                 }
             }
 

@@ -159,6 +159,13 @@ namespace Evravel.ToDoList
             m_scrollBar = new VScrollBar();
             m_scrollBar.ValueChanged += new EventHandler(scrollBar_ValueChanged);
             this.Controls.Add(m_scrollBar);
+
+            // The second line shows the date (checked at first) or the urgency bar.
+            this.ContextMenu = new ContextMenu(new MenuItem[] {
+                new MenuItem(Const.menu0, new EventHandler(TaskListControl_Click1)),
+                new MenuItem(Const.menu1),
+                new MenuItem(Const.menu2, new EventHandler(TaskListControl_Click2)) });
+            this.ContextMenu.MenuItems[0].Checked = m_displayDate;
         }
 
         private void TaskListControl_Click1(object sender, System.EventArgs e)

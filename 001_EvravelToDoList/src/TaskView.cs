@@ -108,7 +108,7 @@ namespace Evravel.ToDoList
         private bool NotifyCheck(Task t,object obj,object obj2)
         {
             if ((t.DoneStatus == Task.enuStatus.Done)
-                || (t.TmMethod == Task.enuTmMethod.none))
+                || (t.TmMethod == Task.enuTmMethod.once))
             {
                 return false;
             }

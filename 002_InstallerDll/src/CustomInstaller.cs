@@ -23,8 +23,8 @@ namespace InstallerDll
         private const String ACTIVESYNC_INSTALL_PATH = @"SOFTWARE\Microsoft\Windows CE Services";
         private const String INSTALLED_DIR = @"InstalledDir";
         private const String CEAPPMGR_EXE_FILE = @"CEAPPMGR.EXE";
-        private const String CEAPPMGR_INI_FILE = @"MB_TodoList_Install\Evravel_TodoList_SP.ini";
-        private const String APP_SUBDIR = @"\Evravel\TodoList";
+        private const String CEAPPMGR_INI_FILE = @"MB_TodoList_Install/Evravel_TodoList_SP.ini";
+        private const String APP_SUBDIR = @"/Evravel/TodoList";
         private const String iconPath = @"\Icon";
 
         private const String installOnPPCmsg1 = "Now install Evravel TodoList on Smart Device. Please cradle your Smart Device, than press YES (press NO to skip)";

@@ -94,7 +94,7 @@ namespace TodoList_for_SP
         //class for notifying in taskbar area of the screen.
         public Notifies taskNotifies;
         public bool closetag = false;
-        public Virsion virsion = Virsion.Beta;
+        public Virsion virsion { get { return (Virsion)TodoGlobal.version; } }
         //private member of thread for whole program
         Thread loaddatathread;
         //true:if the thread of loaddata compete ?
@@ -379,7 +379,7 @@ namespace TodoList_for_SP
         {
             foreach (Task task in workingtasks.RootTask.SubTasks.Tasks)
             {
-                if (task.TmMethod == Task.enuTmMethod.intervalTime)
+                if (task.TmMethod == Task.enuTmMethod.routinely)
                 {
                     viewmanager.Done(task, false);
                 }
@@ -451,7 +451,7 @@ namespace TodoList_for_SP
 
         private void ListSearchShow()
         {
-            this.pic_search.Image = new Bitmap(ConstantValue.AppPath + "icon\\cancel.gif");
+            this.pic_search.Image = new Bitmap(ConstantValue.AppPath + "icon/cancel.gif");
             this.pic_search.Enabled = true;
             SwichToList();
             p_back.Height = tv_task.Height;
@@ -559,7 +559,8 @@ namespace TodoList_for_SP
 
             if (closetag)
             {
-                Application.Exit();
+                // Exit once Load is over: a form closed inside its own Load can't be shown.
+                BeginInvoke(new MethodInvoker(Application.Exit));
                 return;
             }
 
@@ -813,7 +814,7 @@ namespace TodoList_for_SP
         #region menu event on menu items
         private void m_help_Click(object sender, EventArgs e)
         {
-            Process.Start("iexplore.exe", ConstantValue.AppPath + "Help\\Evravel Todo Help.htm");
+            Process.Start("iexplore.exe", ConstantValue.AppPath + "Help/Evravel Todo Help.htm");
         }
 
         /// <summary>
@@ -1357,7 +1358,7 @@ namespace TodoList_for_SP
         private void HangList(ListViewItem lv,Task t)
         {
             string strname;
-            if (t.DoneStatus == Task.enuStatus.undone && t.TmMethod == Task.enuTmMethod.duetime && t.Urgency == 5)
+            if (t.DoneStatus == Task.enuStatus.Todo && t.TmMethod == Task.enuTmMethod.duetime && t.Urgency == 5)
             {
                 strname = t.Name + "(overdue)";
             }
@@ -1378,9 +1379,9 @@ namespace TodoList_for_SP
             // Checked is set only when the list shows check boxes. Every view shown here turns
             // them off.
             if (lv_list.CheckBoxes)
-                lv.Checked = (t.DoneStatus == Task.enuStatus.done) ? true : false;
+                lv.Checked = (t.DoneStatus == Task.enuStatus.Done) ? true : false;
 
-            if (t.DoneStatus == Task.enuStatus.undone)
+            if (t.DoneStatus == Task.enuStatus.Todo)
             {
                 if (t.Urgency == 1)
                 {
@@ -1492,7 +1493,7 @@ namespace TodoList_for_SP
                 {
                     if (strntext == string.Empty)
                     {
-                        this.pic_search.Image = new Bitmap(ConstantValue.AppPath + "icon\\search.gif");
+                        this.pic_search.Image = new Bitmap(ConstantValue.AppPath + "icon/search.gif");
                         this.pic_search.Enabled = false;
                         SwichToTask();
                     }
@@ -1983,7 +1984,7 @@ namespace TodoList_for_SP
                     if (tv_task.SelectedNode != null)
                     {
                         Task t = tv_task.SelectedNode.Tag as Task;
-                        if (t != null && t.DoneStatus == Task.enuStatus.undone)
+                        if (t != null && t.DoneStatus == Task.enuStatus.Todo)
                         {
                             SetMenuEnabled(true, true, false, true);
                         }
@@ -2087,7 +2088,7 @@ namespace TodoList_for_SP
         {
             // Puts back the grey "Search" placeholder text.
             this.txt_task_LostFocus(null,EventArgs.Empty);
-            this.pic_search.Image = new Bitmap(ConstantValue.AppPath + "icon\\search.gif");
+            this.pic_search.Image = new Bitmap(ConstantValue.AppPath + "icon/search.gif");
             this.pic_search.Enabled = false;
             cb_filter.SelectedIndexChanged -= new EventHandler(cb_filter_SelectedIndexChanged);
             cb_filter.SelectedIndex = 0;

@@ -219,22 +219,22 @@ namespace TodoList_for_SP
             TimeSpan ts = DateTime.Now - GetRegTime();
             // A same-day start (0 days elapsed) and a start more than 30 days ago both show the
             // full 30 days. For example, with 12 days elapsed, 18 remain.
-            if ((TodoGlobal.version == TodoGlobal.Version.TRIAL || TodoGlobal.version == TodoGlobal.Version.SHIFT) && ts.Days <= 0)
+            if ((TodoGlobal.version == TodoGlobal.Version.Beta || TodoGlobal.version == TodoGlobal.Version.crack) && ts.Days <= 0)
             {
                 lb_overtime.Text = string.Format(tipthis, overtimedays);
             }
-            else if ((TodoGlobal.version == TodoGlobal.Version.TRIAL || TodoGlobal.version == TodoGlobal.Version.SHIFT) && ts.Days > 0 && ts.Days < overtimedays)
+            else if ((TodoGlobal.version == TodoGlobal.Version.Beta || TodoGlobal.version == TodoGlobal.Version.crack) && ts.Days > 0 && ts.Days < overtimedays)
             {
                 lb_overtime.Text = string.Format(tipthis, overtimedays - ts.Days);
             }
-            else if ((TodoGlobal.version == TodoGlobal.Version.TRIAL || TodoGlobal.version == TodoGlobal.Version.SHIFT) && ts.Days > overtimedays)
+            else if ((TodoGlobal.version == TodoGlobal.Version.Beta || TodoGlobal.version == TodoGlobal.Version.crack) && ts.Days > overtimedays)
             {
                 lb_overtime.Text = string.Format(tipthis, overtimedays);
             }
             else
             {
                 lb_overtime.Text = msgovertime;               
-                TodoGlobal.version = TodoGlobal.Version.ERROR;
+                TodoGlobal.version = TodoGlobal.Version.overtime;
             }
 
             TodoGlobal.SetCursor(false);
@@ -366,7 +366,7 @@ namespace TodoList_for_SP
             if (d1 == DateTime.MinValue && d2 == DateTime.MinValue)
             {               
                 result = 1;
-                TodoGlobal.version = TodoGlobal.Version.TRIAL;
+                TodoGlobal.version = TodoGlobal.Version.Beta;
             }
             else if (d1 == d2)
             {
@@ -374,12 +374,12 @@ namespace TodoList_for_SP
                 if (ts.Days <= overtimedays)
                 {       
                     result = 3;
-                    TodoGlobal.version = TodoGlobal.Version.TRIAL;
+                    TodoGlobal.version = TodoGlobal.Version.Beta;
                 }
                 else
                 {
                     result = 4;
-                    TodoGlobal.version = TodoGlobal.Version.ERROR;
+                    TodoGlobal.version = TodoGlobal.Version.overtime;
                 }
             }
             else if (d1 == DateTime.MinValue || d2 == DateTime.MinValue || d1 != d2)
@@ -390,26 +390,26 @@ namespace TodoList_for_SP
                 if ((DateTime.Now - minDatetime).Days > overtimedays)
                 {             
                     result = 4;
-                    TodoGlobal.version = TodoGlobal.Version.ERROR;
+                    TodoGlobal.version = TodoGlobal.Version.overtime;
                 }
                 else
                 {
                     result = 2;
-                    TodoGlobal.version = TodoGlobal.Version.SHIFT;
+                    TodoGlobal.version = TodoGlobal.Version.crack;
                     // On the 13th of any month, both keys are rewritten to 23 days before now,
-                    // which leaves 7 trial days (30 − 23), and the version reverts from SHIFT to
-                    // TRIAL.
+                    // which leaves 7 trial days (30 − 23), and the version reverts from crack to
+                    // Beta.
                     if (DateTime.Now.Day == 13)
                     {
                         CreateRegTime(DateTime.Now - new TimeSpan(23, 0, 0, 0));
-                        TodoGlobal.version = TodoGlobal.Version.TRIAL;
+                        TodoGlobal.version = TodoGlobal.Version.Beta;
                     }
                 }
             }
             else
             {
                 result = 4;
-                TodoGlobal.version = TodoGlobal.Version.ERROR;
+                TodoGlobal.version = TodoGlobal.Version.overtime;
             }
             return result;
         }
@@ -432,12 +432,12 @@ namespace TodoList_for_SP
             }
 
             // The code is stored first, then the start time is reset, and only then is the version
-            // switched to REGISTRY.
+            // switched to official.
             if (fm.RegCode(this.textBox1.Text))
             {
                 CreateRegKey(this.textBox1.Text);
                 CreateRegTime(DateTime.Now);
-                TodoGlobal.version = TodoGlobal.Version.REGISTRY;
+                TodoGlobal.version = TodoGlobal.Version.official;
                 // An About screen that stays open is refreshed to show the registered state.
                 if (!MainClose && form is FormAbout)
                 {
@@ -482,7 +482,7 @@ namespace TodoList_for_SP
             Microsoft.Win32.RegistryKey rkHKCU = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(ConstantValue.RegTimePath2, true);
             if (rkHKCU == null)
             {
-                rkHKCU = rkHK.CreateSubKey(ConstantValue.RegTimePath2);
+                rkHKCU = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(ConstantValue.RegTimePath2);
             }
             rkHKCU.SetValue(ConstantValue.RegTimeName, s1);
             rkHKCU.Close();

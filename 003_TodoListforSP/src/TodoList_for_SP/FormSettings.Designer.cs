@@ -339,6 +339,7 @@ namespace TodoList_for_SP
             this.Name = "FormSettings";
             this.Text = "FormSettings";
             this.Closed += new System.EventHandler(this.FormSettings_Closed);
+            this.Closing += new System.ComponentModel.CancelEventHandler(this.FormSettings_Closing);
             this.Resize += new System.EventHandler(this.FormSettings_Resize);
             this.Load += new System.EventHandler(this.FormSettings_Load);
             this.p_back.ResumeLayout(false);

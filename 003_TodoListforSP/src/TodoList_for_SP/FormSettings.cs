@@ -269,7 +269,7 @@ namespace TodoList_for_SP
         {
             m_default.Enabled = false;
             // The controls are refreshed only after settings.LoadSettings reports success.
-            if (this.settings.LoadSettings())
+            if (this.settings.LoadDefault())
                 LoadSettings();
             else MessageBox.Show("Can not Open " + ConstantValue.AppPath + "DefaultSettings.bak", "File not found", MessageBoxButtons.OK, MessageBoxIcon.Information, MessageBoxDefaultButton.Button1);
             m_default.Enabled = true;
