@@ -273,6 +273,8 @@ namespace Evravel.ToDoList
         private int NotifyExecute()
         {
             ReachItem.Clear();
+            // In time order, so the first reminder that qualifies is the earliest.
+            SortNotifies();
 
             DateTime NextReachTime = DateTime.MaxValue;
             List<Notify> result = new List<Notify>();

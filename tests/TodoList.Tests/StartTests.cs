@@ -118,7 +118,7 @@ namespace TodoList.Tests
         /// <summary>
         /// What opening a menu raises.
         /// </summary>
-        public static void Popup(MenuItem menu)
+        internal static void Popup(MenuItem menu)
         {
             typeof(MenuItem).GetMethod("OnPopup", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(menu, new object[] { EventArgs.Empty });
         }
