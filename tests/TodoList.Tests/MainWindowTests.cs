@@ -29,13 +29,13 @@ namespace TodoList.Tests
                 Ui.Close(main);
         }
 
-        public static FormTask Editor(Form main, string menu)
+        internal static FormTask Editor(Form main, string menu)
         {
             Ui.Click(main, menu);
             return Ui.Wait<FormTask>();
         }
 
-        public static void Set(FormTask f, string name, int importance = 3, Task.enuTmMethod method = Task.enuTmMethod.once, DateTime? due = null)
+        internal static void Set(FormTask f, string name, int importance = 3, Task.enuTmMethod method = Task.enuTmMethod.once, DateTime? due = null)
         {
             Ui.Do(f, delegate
             {
@@ -47,13 +47,13 @@ namespace TodoList.Tests
             });
         }
 
-        public static void Press(Form f, string menu)
+        internal static void Press(Form f, string menu)
         {
             Ui.Click(f, menu);
             WaitClosed(f);
         }
 
-        public static void WaitClosed(Form f)
+        internal static void WaitClosed(Form f)
         {
             for (int i = 0; i < 200 && f.Visible; i++)
                 Thread.Sleep(50);
@@ -71,7 +71,7 @@ namespace TodoList.Tests
         /// <summary>
         /// The tree as shown: names, [x] for a ticked check box, subtasks in brackets.
         /// </summary>
-        public static string Tree(FormMain main)
+        internal static string Tree(FormMain main)
         {
             return Ui.Get(main, () => Nodes(main.tv_task.Nodes));
         }
@@ -81,7 +81,7 @@ namespace TodoList.Tests
             return string.Join(",", nodes.Cast<TreeNode>().Select(n => n.Text + (n.Checked ? "[x]" : "") + (n.Nodes.Count > 0 ? "(" + Nodes(n.Nodes) + ")" : "")));
         }
 
-        public static TreeNode Select(FormMain main, string name)
+        internal static TreeNode Select(FormMain main, string name)
         {
             TreeNode node = null;
             Ui.Do(main, delegate
@@ -108,7 +108,7 @@ namespace TodoList.Tests
         /// <summary>
         /// The saved tasks, as a new start reads them.
         /// </summary>
-        public static WorkingTasks Saved(FormMain main)
+        internal static WorkingTasks Saved(FormMain main)
         {
             WorkingTasks wt = new WorkingTasks();
             wt.places = main.workingtasks.places;

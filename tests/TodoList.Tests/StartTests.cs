@@ -94,6 +94,16 @@ namespace TodoList.Tests
         }
 
         [Fact]
+        public void TheNextStartInTheTrialStaysInTheTrial()
+        {
+            Ui.Close(Ui.StartMain());
+            FormMain main = Ui.StartMain();
+            Assert.Equal(TodoGlobal.Version.Beta, TodoGlobal.version);
+            Assert.Equal(FormMain.Virsion.Beta, main.virsion);
+            Ui.Close(main);
+        }
+
+        [Fact]
         public void AnEndedTrialDisablesNewTask()
         {
             Ui.ClearSaveFolder();

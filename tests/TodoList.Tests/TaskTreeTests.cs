@@ -26,14 +26,14 @@ namespace TodoList.Tests
             tree.Add(b, b2);
         }
 
-        public static Task Make(string name)
+        internal static Task Make(string name)
         {
             Task t = new Task();
             t.Name = name;
             return t;
         }
 
-        public static string Names(TaskTree t)
+        internal static string Names(TaskTree t)
         {
             return string.Join(",", t.Tasks.Select(x => x.Name + (x.SubTasks.Count > 0 ? "(" + Names(x.SubTasks) + ")" : "")));
         }
