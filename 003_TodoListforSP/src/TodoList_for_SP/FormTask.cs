@@ -497,11 +497,11 @@ namespace TodoList_for_SP
 			EnumName.AddToComboBoxList(cb_leadunit.Items, typeof(Task.enuTimeUnit), "Day,Day(s),Hour,Hour(s),Minute,Minute(s),Week,Week(s)");
 			EnumName.AddToComboBoxList(cb_remindunit.Items, typeof(Task.enuTimeUnit), "Day,Day(s),Hour,Hour(s),Minute,Minute(s),Week,Week(s)");
 
-			// Edit Task with nothing selected has no task to show.
+			// Edit Task with nothing selected has no task to show: close once Load is over.
 			if (formType == enuFormType.TaskView && task == null)
 			{
 				formType = enuFormType.TaskCancel;
-				Close();
+				BeginInvoke(new MethodInvoker(Close));
 				return;
 			}
 			Task t = (formType == enuFormType.TaskNew) ? new Task() : task;
