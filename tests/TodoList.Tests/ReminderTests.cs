@@ -15,6 +15,9 @@ namespace TodoList.Tests
     {
         static Task Due(string name, Task.enuTmMethod method)
         {
+            // not across the turn of a minute
+            while (DateTime.Now.Second >= 58)
+                Thread.Sleep(500);
             Task t = TaskTreeTests.Make(name);
             t.TmMethod = method;
             // the reminder comes the lead time (5 minutes) before: now
