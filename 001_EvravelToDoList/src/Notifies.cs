@@ -273,8 +273,6 @@ namespace Evravel.ToDoList
         private int NotifyExecute()
         {
             ReachItem.Clear();
-            // In time order, so the first reminder that qualifies is the earliest.
-            SortNotifies();
 
             DateTime NextReachTime = DateTime.MaxValue;
             List<Notify> result = new List<Notify>();
@@ -299,8 +297,10 @@ namespace Evravel.ToDoList
                     continue;
 
                 NextReachTime = Time.TimeExactMinute(n.notifyTime);
-                // A reminder no later than the first one collected joins the list, which is kept
-                // sorted. Otherwise it replaces the first entry.
+                // A reminder earlier than those collected replaces them; one in the same minute
+                // joins the list, which is kept sorted.
+                if (result.Count > 0 && Time.TimeApproximate(n.notifyTime, result[0].notifyTime) < 0)
+                    result.Clear();
                 if (result.Count == 0 || Time.TimeApproximate(n.notifyTime, result[0].notifyTime) <= 0)
                 {
                     result.Add(n);

@@ -70,8 +70,8 @@ namespace Evravel.ToDoList
         }
 
         /// <summary>
-        /// New notifies are appended. Rows are rebuilt from the stored notifies, and existing rows
-        /// are matched through Tag.
+        /// New notifies are appended and get a row. Existing rows are matched through Tag and
+        /// updated in place, so their tick and choice stay.
         /// </summary>
         public void UpdateItems(List<Notify> ReachItems)
         {
@@ -83,7 +83,6 @@ namespace Evravel.ToDoList
                     itemRefresh = true;
             }
             //update the ui
-            lv_notifies.Items.Clear();
             TaskListItem item;
             foreach (Notify notify in Items)
             {

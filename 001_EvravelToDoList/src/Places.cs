@@ -157,10 +157,13 @@ namespace Evravel.ToDoList
                             else if (r.Name == Places.placename)
                             {
                                 nodename = Places.placename;
+                                // An empty element has no text node, so the empty value is set here.
+                                place.Name = string.Empty;
                             }
                             else if (r.Name == Places.placememo)
                             {
                                 nodename = Places.placememo;
+                                place.Memo = string.Empty;
                             }
 
                             break;

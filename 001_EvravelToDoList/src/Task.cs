@@ -301,7 +301,10 @@ namespace Evravel.ToDoList
                         month--;
 
                     if (month < 0)
+                    {
                         year--;
+                        month += 12;
+                    }
 
                     int counts = (year * 12 + month) / m_IntervalValue;
                     counts++;

@@ -213,8 +213,8 @@ namespace Evravel.ToDoList
         /// </summary>
         private void ShowNotifyComBox(TaskListItem item)
         {
-            SelectNotify.Text = item.ComboBoxResult;
             SelectNotify.Tag = item; //手动设置combox的值时被激发事件，所以这里要提前
+            SelectNotify.Text = item.ComboBoxResult;
             SelectNotify.Top = (m_selItem - m_topItem + 1) * m_itemHeight - SelectNotify.Height;
             SelectNotify.Left = this.Width - SelectNotify.Width - ScrollBarWidth;
             SelectNotify.Show();
@@ -264,7 +264,12 @@ namespace Evravel.ToDoList
             {
                 m_list = value;
                 if (value != null)
+                {
+                    // A new list starts at its top with no row selected, as ClearList leaves it.
+                    m_scrollValue = 0;
+                    m_selItem = -1;
                     m_scrollDirty = true;
+                }
             }
         }
 
@@ -281,6 +286,7 @@ namespace Evravel.ToDoList
         {
             m_list.Clear();
             m_selItem = -1;
+            m_scrollValue = 0;
             m_scrollDirty = true;
             Invalidate();
         }
@@ -303,6 +309,7 @@ namespace Evravel.ToDoList
             RecalcItems(e.Graphics);
             Graphics g = Graphics.FromImage(m_bmp);
             DrawItems(g);
+            g.Dispose();
             e.Graphics.DrawImage(m_bmp, 0, 0);
         }
 
@@ -501,7 +508,7 @@ namespace Evravel.ToDoList
 
         /// <summary>
         /// Works on at most the first 20 characters and shortens the string by two characters per
-        /// recursion.
+        /// recursion, down to less than two.
         /// </summary>
         private int GetTextWidth(string text, int width, Graphics g, Font font)
         {
@@ -510,7 +517,7 @@ namespace Evravel.ToDoList
 
             if (text.Length > 20)
                 text = text.Substring(0, 20);
-            if (GetTextPixels(temptext, g, font) < width)   //文本总宽度小于指定宽度，退出，返回原来的返回长度
+            if (temptext.Length < 2 || GetTextPixels(temptext, g, font) < width)   //文本总宽度小于指定宽度，退出，返回原来的返回长度
                 return (int)temptext.Length;
             else
                 return GetTextWidth(text.Substring(0, text.Length - 2), width, g, font);
@@ -653,6 +660,7 @@ namespace Evravel.ToDoList
             }
             Pen rectanglePen = new Pen(Color.Black);
             g.DrawRectangle(rectanglePen, rc);
+            rectanglePen.Dispose();
         }
         /// <summary>
         /// The fill width scales progress over ProgressMaxNum. For example, 3 * 72 / 5 gives 43 px.

@@ -80,18 +80,6 @@ namespace Evravel.ToDoList
         }
 
         /// <summary>
-        /// Empties the list and every subtree under it.
-        /// </summary>
-        public void ClearTasks(List<Task> tasks)
-        {
-            foreach (Task t in tasks)
-            {
-                ClearTasks(t.SubTasks.Tasks);
-            }
-            tasks.Clear();
-        }
-
-        /// <summary>
         /// Makes the task the last subtask of newParent. A task can't move under itself or under
         /// one of its own subtasks.
         /// </summary>

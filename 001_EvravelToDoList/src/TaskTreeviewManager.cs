@@ -55,9 +55,8 @@ namespace Evravel.ToDoList
             }
             else
             {
-                // Above the threshold the views are not refreshed; the root task list is cleared
-                // instead.
-                this.workTasks.RootTask.SubTasks.ClearTasks(this.workTasks.RootTask.SubTasks.Tasks);
+                // Above the threshold the views are not refreshed but cleared; the tasks stay.
+                Clear();
             }
         }
 

@@ -192,10 +192,9 @@ namespace Evravel.ToDoList
             {
                 try
                 {
-                    // This parses with the current culture, unlike the save, which uses the fixed
-                    // culture. When parsing fails the creation time is left at what new Task()
-                    // set.
-                    t.CreatingTime = Convert.ToDateTime(xmlvalue);
+                    // Parsed with the fixed culture the save uses. When parsing fails the creation
+                    // time is left at what new Task() set.
+                    t.CreatingTime = DateTime.Parse(xmlvalue, ConstantValue.ConstCulture);
                 }
                 catch
                 {

@@ -67,6 +67,20 @@ namespace TodoList.Tests
             NotifyForm f = Remind(main, call, water);
             TaskListControl list = (TaskListControl)Ui.Field(f, "lv_notifies");
             Assert.Equal(new[] { "Call Bob", "Water plants" }, Ui.Get(f, () => list.Items.Cast<TaskListItem>().Select(r => r.TaskName).OrderBy(n => n).ToArray()));
+            // a choice stays when the choice box opens on another row, and when the main window
+            // updates the row's task
+            TaskListItem first = Ui.Get(f, () => (TaskListItem)list.Items[0]), second = Ui.Get(f, () => (TaskListItem)list.Items[1]);
+            Ui.Do(f, delegate
+            {
+                first.ComboBoxResult = "After 2 minute";
+                second.ComboBoxResult = "After 1 minute";
+                Ui.Call(list, "ShowNotifyComBox", first);
+                Ui.Call(list, "ShowNotifyComBox", second);
+                main.viewmanager.UnDone((Task)((Notify)first.Tag).Tag);
+            });
+            Assert.Equal("After 2 minute", first.ComboBoxResult);
+            Assert.Equal(new[] { first, second }, Ui.Get(f, () => list.Items.Cast<TaskListItem>().ToArray()));
+            Assert.True(first.Checked && second.Checked);
             // the alarm sounds through the player, and ends
             SoundPlayer sound = (SoundPlayer)Ui.Field(main.taskNotifies, "Player");
             Assert.NotNull(sound);
@@ -104,6 +118,53 @@ namespace TodoList.Tests
             Assert.Same(rent, main.taskNotifies.ReachItem.Single().Tag);
             ConstantValue.Notification = false;
             Ui.Close(main);
+        }
+
+        static void Paint(TaskListControl list)
+        {
+            using (System.Drawing.Bitmap b = new System.Drawing.Bitmap(300, 300))
+            using (System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(b))
+                Ui.Call(list, "OnPaint", new System.Windows.Forms.PaintEventArgs(g, list.ClientRectangle));
+        }
+
+        static void Key(TaskListControl list, System.Windows.Forms.Keys key, int times = 1)
+        {
+            for (int i = 0; i < times; i++)
+                Ui.Call(list, "OnKeyDown", new System.Windows.Forms.KeyEventArgs(key));
+        }
+
+        [Fact]
+        public void TheListDrawsAndTakesKeysAfterItsRowsShrinkAndWhenNarrow()
+        {
+            TaskListControl list = new TaskListControl();
+            list.CheckBox = true;
+            list.Size = new System.Drawing.Size(240, 100);
+            for (int i = 0; i < 20; i++)
+                list.AddItem(new TaskListItem("Task " + i, 3, "note", "Todo", "duetime", 1, DateTime.Now, false));
+            Paint(list);
+            Key(list, System.Windows.Forms.Keys.Down, 15);
+            Paint(list);
+            // replaced by a shorter list: drawn from its top, and Return has no row to act on
+            list.Items = new System.Collections.ArrayList { new TaskListItem("Left", 3, "note", "Todo", "duetime", 1, DateTime.Now, false) };
+            Paint(list);
+            Key(list, System.Windows.Forms.Keys.Return);
+            Assert.False(((TaskListItem)list.Items[0]).Checked);
+            Key(list, System.Windows.Forms.Keys.Return);
+            Key(list, System.Windows.Forms.Keys.Down);
+            Key(list, System.Windows.Forms.Keys.Return);
+            Assert.True(((TaskListItem)list.Items[0]).Checked);
+            // emptied while scrolled down
+            for (int i = 0; i < 20; i++)
+                list.AddItem(new TaskListItem("Task " + i, 3, "note", "Todo", "duetime", 1, DateTime.Now, false));
+            Paint(list);
+            Key(list, System.Windows.Forms.Keys.Down, 15);
+            Paint(list);
+            list.ClearList();
+            Paint(list);
+            // too narrow for any text
+            list.AddItem(new TaskListItem("A long task name", 3, "a long note", "Todo", "duetime", 1, DateTime.Now, false));
+            list.Width = 30;
+            Paint(list);
         }
 
         [Fact]

@@ -105,6 +105,9 @@ namespace TodoList.Tests
             Assert.Equal(today.AddDays(1), NextTime(Task.enuTimeUnit.Day, 1, today.AddDays(-3)));
             Assert.Equal(today.AddDays(6), NextTime(Task.enuTimeUnit.Week, 1, today.AddDays(-15)));
             Assert.Equal(month.AddMonths(1), NextTime(Task.enuTimeUnit.Month, 1, month.AddMonths(-3)));
+            // begun a day later in the month a year ago: its twelfth month is tomorrow
+            DateTime lastYear = today.AddMonths(-12).AddDays(1);
+            Assert.Equal(lastYear.AddMonths(12), NextTime(Task.enuTimeUnit.Month, 1, lastYear));
             Assert.Equal(month.AddYears(1), NextTime(Task.enuTimeUnit.Year, 1, month.AddYears(-2)));
             // done on its reminder, a little before its time: one interval on
             Assert.Equal(now.AddMinutes(63), NextTime(Task.enuTimeUnit.Hour, 1, now.AddMinutes(3)));
@@ -177,10 +180,12 @@ namespace TodoList.Tests
 
             Places places = new Places();
             places.Add(new Place("Office"));
+            places.Add(new Place("") { Memo = "" });
             places.SaveToFile(file);
             Places read = new Places();
             Assert.True(read.LoadFromFile(file));
-            Assert.Equal("Office", read.places.Values.Cast<Place>().Single().Name);
+            Assert.Equal(new[] { "", "Office" }, read.places.Values.Cast<Place>().Select(p => p.Name).OrderBy(n => n).ToArray());
+            Assert.Equal(new[] { "", ConstantValue.ctPlaceMemo }, read.places.Values.Cast<Place>().Select(p => p.Memo).OrderBy(n => n).ToArray());
             File.Delete(file);
             // a first start reads the shipped places: Anyplace alone
             Places shipped = new Places();

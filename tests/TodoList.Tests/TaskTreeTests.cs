@@ -90,6 +90,22 @@ namespace TodoList.Tests
         }
 
         [Fact]
+        public void RefreshOfFiveHundredTasksClearsTheTreeViewAndKeepsTheTasks()
+        {
+            TaskTreeviewManager manager = new TaskTreeviewManager(wt);
+            System.Windows.Forms.TreeView tv = new System.Windows.Forms.TreeView();
+            manager.AddView(new ViewTreeView(tv, wt));
+            manager.Refresh();
+            Assert.Equal(3, tv.Nodes.Count);
+            while (tree.Count < 500)
+                tree.Add(wt.RootTask, Make("t"));
+            manager.Refresh();
+            Assert.Equal(500, tree.Count);
+            Assert.Equal(2, b.SubTasks.Count);
+            Assert.Empty(tv.Nodes);
+        }
+
+        [Fact]
         public void ChangeKeepsThePlaceAndTheSubtasks()
         {
             Task nb = Make("B");

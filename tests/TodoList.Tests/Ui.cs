@@ -86,6 +86,21 @@ namespace TodoList.Tests
         }
 
         /// <summary>
+        /// Calls a method the program's own code calls (a handler, a paint), as it calls it.
+        /// </summary>
+        public static object Call(object o, string method, params object[] args)
+        {
+            try
+            {
+                return o.GetType().GetMethod(method, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).Invoke(o, args);
+            }
+            catch (TargetInvocationException e)
+            {
+                throw e.InnerException;
+            }
+        }
+
+        /// <summary>
         /// Waits until a form of type T (and match) is shown and returns the newest such.
         /// </summary>
         public static T Wait<T>(Func<T, bool> match = null) where T : Form
