@@ -44,6 +44,7 @@ namespace TodoList.Tests
             t.BeginTime = t.TmLastTime = DateTime.Now.AddDays(1);
             t.Place = place ?? main.workingtasks.places.GetFromKey(ConstantValue.ctAnyPlace.Key);
             t.DoneStatus = status;
+            t.Note = name + " note";
             main.viewmanager.Add(main.workingtasks.RootTask, t);
         }
 
@@ -72,6 +73,16 @@ namespace TodoList.Tests
             Thread.Sleep(ConstantValue.InputTimerInterval + 500);
             Assert.Equal(new[] { "Buy milk", "Milk the cow", "Old milk" }, List());
             Assert.Equal(FormMain.FormTag.search, main.formtag);
+            // Edit Task and Remove Task act on the row picked in the results
+            ListView lv = Control<ListView>("lv_list");
+            Action pick = () => Ui.Do(main, delegate { lv.Focus(); lv.Items.Cast<ListViewItem>().Single(i => i.Text == "Milk the cow").Selected = true; });
+            pick();
+            FormTask editor = MainWindowTests.Editor(main, "m_task");
+            Assert.Equal("Milk the cow", Ui.Get(editor, () => ((TextBox)Ui.Field(editor, "txt_name")).Text));
+            MainWindowTests.Press(editor, "m_cancel");
+            pick();
+            Ui.Click(main, "m_remove");
+            Assert.Equal("Remove the task \"Milk the cow\"?", Ui.Answer("No"));
 
             Ui.Do(main, delegate { text.Focus(); text.Text = "milk"; method.SelectedIndex = 1; });
             Assert.Equal("DueTime", Ui.Get(main, () => method.Text));
@@ -84,6 +95,13 @@ namespace TodoList.Tests
             Assert.Equal(ConstantValue.MenuSearch, Control<MenuItem>("m_search").Text);
             Assert.True(Ui.Get(main, () => main.tv_task.Visible));
             Assert.Equal(FormMain.FormTag.task, main.formtag);
+
+            // a method alone lists too, and hiding the search goes back to the tree
+            Ui.Click(main, "m_search");
+            Ui.Do(main, delegate { method.SelectedIndex = 1; });
+            Assert.Equal(new[] { "Call Bob", "Milk the cow" }, List());
+            Ui.Click(main, "m_search");
+            Assert.True(Ui.Get(main, () => main.tv_task.Visible && !lv.Visible));
         }
 
         [Fact]
@@ -99,6 +117,10 @@ namespace TodoList.Tests
             Ui.Click(main, "m_todone");
             Assert.Equal(ConstantValue.FormDone, Ui.Get(main, () => main.Text));
             Assert.Equal(new[] { "Old milk" }, List());
+            // a picked row keeps its note and date in their columns
+            ListView lv = Control<ListView>("lv_list");
+            Ui.Do(main, () => lv.Items[0].Selected = true);
+            Assert.Equal(new[] { "Old milk", "Old milk note", "Once" }, Ui.Get(main, () => lv.Items[0].SubItems.Cast<ListViewItem.ListViewSubItem>().Select(s => s.Text).ToArray()));
             Ui.Do(main, delegate { place.SelectedItem = main.workingtasks.places.GetFromKey(ConstantValue.ctAnyPlace.Key); });
             Assert.Empty(List());
         }

@@ -41,7 +41,12 @@ namespace TodoList.Tests
         static void Pick(FormPlaces f, string place)
         {
             ListView list = (ListView)Ui.Field(f, "lv_places");
-            Ui.Do(f, () => list.Items.Cast<ListViewItem>().First(i => i.Text == place).Selected = true);
+            // as a tap does: that row alone
+            Ui.Do(f, delegate
+            {
+                foreach (ListViewItem i in list.Items)
+                    i.Selected = i.Text == place;
+            });
         }
 
         static string SavedPlaces()
@@ -146,6 +151,10 @@ namespace TodoList.Tests
             Ui.Click(main, "m_setting");
             f = Ui.Wait<FormSettings>();
             Assert.True(Ui.Get(f, () => ((CheckBox)Ui.Field(f, "chk_notification")).Checked));
+            // made taller than its content, it shows it all from the top
+            Ui.Do(f, () => f.ClientSize = new System.Drawing.Size(f.ClientSize.Width, 1000));
+            Ui.Do(f, () => ((CheckBox)Ui.Field(f, "chk_notification")).Focus());
+            Assert.Equal(0, Ui.Get(f, () => ((Panel)Ui.Field(f, "p_back")).Top));
             Ui.Click(f, "m_default");
             Assert.False(Ui.Get(f, () => ((CheckBox)Ui.Field(f, "chk_notification")).Checked));
             // Close saves too

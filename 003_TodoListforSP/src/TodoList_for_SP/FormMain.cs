@@ -253,6 +253,7 @@ namespace TodoList_for_SP
             this.pic_search.Name = "pic_search";
             this.pic_search.Size = new System.Drawing.Size(20, 20);
             this.pic_search.SizeMode = System.Windows.Forms.PictureBoxSizeMode.StretchImage;
+            this.pic_search.Click += new System.EventHandler(this.pic_search_Click);
             // 
             // p_back
             // 
@@ -1250,7 +1251,7 @@ namespace TodoList_for_SP
         /// </summary>
         public void RefreshCurrent(bool tree)
         {
-            if (formtag == FormTag.task)
+            if (formtag == FormTag.task || formtag == FormTag.search)
             {
                 if (lv_list.Focused)
                     cb_filter_SelectedIndexChanged(null, EventArgs.Empty);
@@ -1371,6 +1372,9 @@ namespace TodoList_for_SP
             if (lv.SubItems.Count > 0)
                 lv.SubItems.Clear();
             lv.Text = strname;
+            // The done list has a note column before the date.
+            if (formtag == FormTag.done)
+                lv.SubItems.Add(t.Note);
             if (t.TmMethod == Task.enuTmMethod.once)
                 lv.SubItems.Add("Once");
             else
@@ -1509,6 +1513,7 @@ namespace TodoList_for_SP
                 else
                 {
                     ListSearchShow();
+                    formtag = FormTag.search;
                     EnumName en = (EnumName)cb_filter.SelectedItem;
                     Task.enuTmMethod tmmethod = (Task.enuTmMethod)en.EmValue;
                     viewmanager.Filter(strntext, Enum.ToObject(typeof(Task.enuTmMethod
@@ -1545,7 +1550,7 @@ namespace TodoList_for_SP
             FormTask formTask = new FormTask(this);
 
             //如果是第一个标签页
-            if (formtag == FormTag.task)
+            if (formtag == FormTag.task || formtag == FormTag.search)
             {
                 if (lv_list.Focused)
                 {
@@ -1577,7 +1582,7 @@ namespace TodoList_for_SP
             //修改后需要重新显示
             if (formTask.formType != FormTask.enuFormType.TaskCancel)
             {
-                if (formtag == FormTag.task)
+                if (formtag == FormTag.task || formtag == FormTag.search)
                 {
                     if (lv_list.Focused)
                     {
@@ -1600,7 +1605,7 @@ namespace TodoList_for_SP
         /// </summary>
         private void menu_TaskTodo(object sender, System.EventArgs e)
         {
-            if (formtag == FormTag.task)
+            if (formtag == FormTag.task || formtag == FormTag.search)
             {
                 if (lv_list.Focused)
                 {
@@ -1644,7 +1649,7 @@ namespace TodoList_for_SP
         private void menu_TaskDone(object sender, System.EventArgs e)
         {
             
-            if (formtag == FormTag.task)
+            if (formtag == FormTag.task || formtag == FormTag.search)
             {
                 if (lv_list.Focused)
                 {
@@ -1712,7 +1717,7 @@ namespace TodoList_for_SP
         /// </summary>
         private void menu_TaskUnremove(object sender, System.EventArgs e)
         {
-            if (formtag == FormTag.task)
+            if (formtag == FormTag.task || formtag == FormTag.search)
             {
                 if (lv_list.Focused)
                 {
@@ -1764,7 +1769,7 @@ namespace TodoList_for_SP
 
         private void menu_TaskRemove(object sender, System.EventArgs e)
         {
-            if (formtag == FormTag.task)
+            if (formtag == FormTag.task || formtag == FormTag.search)
             {
                 if (lv_list.Focused)
                 {
@@ -2077,6 +2082,7 @@ namespace TodoList_for_SP
         private void txt_task_KeyPress(object sender, KeyPressEventArgs e)
         {
             inputTimer.Interval = ConstantValue.InputTimerInterval;
+            inputTimer.Enabled = false;
             inputTimer.Enabled = true;
         }
  

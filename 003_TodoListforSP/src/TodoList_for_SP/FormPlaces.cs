@@ -355,6 +355,12 @@ namespace TodoList_for_SP
 				MessageBox.Show("Can not Modify a Defalt Place","Operate Error",MessageBoxButtons.OK,MessageBoxIcon.Asterisk,MessageBoxDefaultButton.Button1);
 				return;
 			}
+			// The new name is checked as AddPlace checks it: not empty, and no other place's name.
+			if(txt_place.Text == "" || (txt_place.Text != selectedplace.Name && !CheckPlace(new Place(txt_place.Text))))
+			{
+				MessageBox.Show("Place Name is Empty or has been add in","Operate Error",MessageBoxButtons.OK,MessageBoxIcon.Asterisk,MessageBoxDefaultButton.Button1);
+				return;
+			}
 			// selectedplace was already dereferenced for the Key check above, so this test never
 			// stops a null from reaching that line.
 			if(selectedplace!=null)
@@ -362,7 +368,8 @@ namespace TodoList_for_SP
 				selectedplace.Name = txt_place.Text;
 				selectedplace.Memo = txt_placememo.Text;
 				this.placesupdate = true;
-				this.GetPlaces();
+				// Only the row's text changes, so the list keeps its order.
+				lv_places.Items[lv_places.SelectedIndices[0]].Text = selectedplace.Name;
 			}
 		}
 

@@ -49,11 +49,12 @@ namespace TodoList_for_SP
             vScrollBar1.Left = ClientSize.Width - vScrollBar1.Width;
             vScrollBar1.Top = 0;
             vScrollBar1.Minimum = 0;
-            // The scroll range is the height of p_back that does not fit on screen. When the form
-            // is taller than p_back this goes negative.
-            vScrollBar1.Maximum = p_back.Height - ClientSize.Height;
-            // The scrollbar is reset to the top, but p_back.Top is left as it is.
+            // The scroll range is the height of p_back that does not fit on screen, and 0 when the
+            // form is taller than p_back.
+            vScrollBar1.Maximum = Math.Max(p_back.Height - ClientSize.Height, 0);
+            // The scrollbar and p_back are both reset to the top.
             vScrollBar1.Value = 0;
+            p_back.Top = 0;
         }
 
         /// <summary>
@@ -80,10 +81,10 @@ namespace TodoList_for_SP
                 return;
             }
             // Scrolling that far would show space past the end of p_back, so p_back is pinned so
-            // that its bottom edge meets the form's bottom edge.
+            // that its bottom edge meets the form's bottom edge, or at the top when it all fits.
             if (tmp4 > p_back.Height)
             {
-                p_back.Top = -(p_back.Height - this.ClientSize.Height);
+                p_back.Top = -Math.Max(p_back.Height - this.ClientSize.Height, 0);
                 vScrollBar1.Value = -p_back.Top;
                 return;
             }
@@ -282,7 +283,6 @@ namespace TodoList_for_SP
         private void FormSettings_Closing(object sender, CancelEventArgs e)
         {
             SaveSettings();
-            Close();
         }
 
         private void FormSettings_Resize(object sender, System.EventArgs e)
