@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Diagnostics;
 using System.IO;
-using System.Reflection;
 using System.Threading;
 using InstallerDll;
 using Xunit;
@@ -43,7 +42,7 @@ namespace TodoList.Tests
         static void BeforeInstall()
         {
             CustomInstaller installer = new CustomInstaller();
-            typeof(System.Configuration.Install.Installer).GetMethod("OnBeforeInstall", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(installer, new object[] { new Hashtable() });
+            Ui.Call(installer, "OnBeforeInstall", new Hashtable());
         }
 
         string Report(int seconds)

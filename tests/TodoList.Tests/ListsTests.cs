@@ -68,7 +68,7 @@ namespace TodoList.Tests
             {
                 text.Focus();
                 text.Text = "milk";
-                typeof(Control).GetMethod("OnKeyPress", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(text, new object[] { new KeyPressEventArgs('k') });
+                Ui.Call(text, "OnKeyPress", new KeyPressEventArgs('k'));
             });
             Thread.Sleep(ConstantValue.InputTimerInterval + 500);
             Assert.Equal(new[] { "Buy milk", "Milk the cow", "Old milk" }, List());

@@ -133,6 +133,11 @@ namespace TodoList.Tests
                 Ui.Call(list, "OnKeyDown", new System.Windows.Forms.KeyEventArgs(key));
         }
 
+        static TaskListItem Row(string name)
+        {
+            return new TaskListItem(name, 3, "a note", "Todo", "duetime", 1, DateTime.Now, false);
+        }
+
         [Fact]
         public void TheListDrawsAndTakesKeysAfterItsRowsShrinkAndWhenNarrow()
         {
@@ -140,12 +145,12 @@ namespace TodoList.Tests
             list.CheckBox = true;
             list.Size = new System.Drawing.Size(240, 100);
             for (int i = 0; i < 20; i++)
-                list.AddItem(new TaskListItem("Task " + i, 3, "note", "Todo", "duetime", 1, DateTime.Now, false));
+                list.AddItem(Row("Task " + i));
             Paint(list);
             Key(list, System.Windows.Forms.Keys.Down, 15);
             Paint(list);
             // replaced by a shorter list: drawn from its top, and Return has no row to act on
-            list.Items = new System.Collections.ArrayList { new TaskListItem("Left", 3, "note", "Todo", "duetime", 1, DateTime.Now, false) };
+            list.Items = new System.Collections.ArrayList { Row("Left") };
             Paint(list);
             Key(list, System.Windows.Forms.Keys.Return);
             Assert.False(((TaskListItem)list.Items[0]).Checked);
@@ -155,14 +160,14 @@ namespace TodoList.Tests
             Assert.True(((TaskListItem)list.Items[0]).Checked);
             // emptied while scrolled down
             for (int i = 0; i < 20; i++)
-                list.AddItem(new TaskListItem("Task " + i, 3, "note", "Todo", "duetime", 1, DateTime.Now, false));
+                list.AddItem(Row("Task " + i));
             Paint(list);
             Key(list, System.Windows.Forms.Keys.Down, 15);
             Paint(list);
             list.ClearList();
             Paint(list);
             // too narrow for any text
-            list.AddItem(new TaskListItem("A long task name", 3, "a long note", "Todo", "duetime", 1, DateTime.Now, false));
+            list.AddItem(Row("A long task name"));
             list.Width = 30;
             Paint(list);
         }

@@ -130,7 +130,7 @@ namespace TodoList.Tests
         /// </summary>
         internal static void Popup(MenuItem menu)
         {
-            typeof(MenuItem).GetMethod("OnPopup", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(menu, new object[] { EventArgs.Empty });
+            Ui.Call(menu, "OnPopup", EventArgs.Empty);
         }
     }
 }
