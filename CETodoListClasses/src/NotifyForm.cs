@@ -93,7 +93,7 @@ namespace Evravel.ToDoList
                         if (item == null)
                         {
                         TaskListItem a = new TaskListItem(to.Name, to.Importance, to.Note,
-                            to.DoneStatus == 0 ? "Todo" : "Done", to.TmMethod.ToString(), to.Urgency,Time.TimeBeforeRemind(to), false); 
+                            to.DoneStatus == Task.enuStatus.Todo ? "Todo" : "Done", to.TmMethod.ToString(), to.Urgency,Time.TimeBeforeRemind(to), false); 
                         a.Tag = notify;
                           lv_notifies.AddItem(a);
                          }
@@ -102,7 +102,7 @@ namespace Evravel.ToDoList
                             item.TaskName = to.Name;
                             item.Priority = to.Importance;
                             item.Note = to.Note;
-                            item.Status = to.DoneStatus == 0  ? "Todo" : "Done";
+                            item.Status = to.DoneStatus == Task.enuStatus.Todo ? "Todo" : "Done";
                             item.Method = to.TmMethod.ToString();
                             item.Urgency = to.Urgency;
                             // An existing row shows the notify time, whereas a new row takes its

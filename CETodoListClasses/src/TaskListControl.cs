@@ -112,7 +112,7 @@ namespace Evravel.ToDoList
             get
             {
                 if (CalShowScrollBar())
-                    return 14;
+                    return Const.ScrollBarWidth;
                 else
                     return 1;
             }
@@ -337,9 +337,8 @@ namespace Evravel.ToDoList
                 TaskListItem item = m_list[m_selItem] as TaskListItem;
                 if (item != null)
                 {
-                    // The leftmost 20 px of a row is the checkbox column, matching
-                    // Const.ColCheckbox.
-                    if (CheckBox == true && e.X < 20)
+                    // The leftmost Const.ColCheckbox pixels of a row are the checkbox column.
+                    if (CheckBox == true && e.X < Const.ColCheckbox)
                     {
                         item.Checked = !item.Checked;
                     }
@@ -644,13 +643,13 @@ namespace Evravel.ToDoList
                 {
                     // Centres the checkbox icon vertically in the row. For example, (31 - 16) / 2
                     // gives 7.
-                    int detalleft = (m_itemHeight - 16) >> 1;
+                    int detalleft = (m_itemHeight - Const.IconSize) >> 1;
                     if (item.Checked)
-                        g.DrawImage(m_icons[4], new Rectangle(2, y + detalleft, 15, 15),
-                     0, 0, 15, 15, GraphicsUnit.Pixel, m_iconAttributes);
+                        g.DrawImage(m_icons[4], new Rectangle(2, y + detalleft, Const.CheckIconSize, Const.CheckIconSize),
+                     0, 0, Const.CheckIconSize, Const.CheckIconSize, GraphicsUnit.Pixel, m_iconAttributes);
                     else
-                        g.DrawImage(m_icons[3], new Rectangle(2, y + detalleft, 15, 15),
-                         0, 0, 15, 15, GraphicsUnit.Pixel, m_iconAttributes);
+                        g.DrawImage(m_icons[3], new Rectangle(2, y + detalleft, Const.CheckIconSize, Const.CheckIconSize),
+                         0, 0, Const.CheckIconSize, Const.CheckIconSize, GraphicsUnit.Pixel, m_iconAttributes);
                 }
 
                 y += m_itemHeight;
