@@ -77,7 +77,7 @@ namespace Evravel.ToDoList
         /// <summary>
         /// Computed when the class is first used, from the environment's application-data folder.
         /// </summary>
-        public static string DefaultSavePath = Environment.GetFolderPath((Environment.SpecialFolder)CSIDL.CSIDL_APPDATA) + "/Evravel/TodoList/";
+        public static string DefaultSavePath = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + "/Evravel/TodoList/";
 
         public static string productvertion = "1.2.0, Build 388";
 

@@ -385,15 +385,13 @@ namespace Evravel.ToDoList
                     ts = TimeSpan.FromMinutes(value);
                     break;
                 case enuTimeUnit.Month:
-                    DateTime dt=relativetime;
-                    ts = dt.AddMonths(value) - relativetime;
+                    ts = relativetime.AddMonths(value) - relativetime;
                     break;
                 case enuTimeUnit.Week:
                     ts = new TimeSpan(7 * value, 0, 0, 0, 0);
                     break;
                 case enuTimeUnit.Year:
-                    DateTime dt1 = relativetime;
-                    ts = dt1.AddYears(value) - relativetime;
+                    ts = relativetime.AddYears(value) - relativetime;
                     break;
                 default:
                     throw new Exception("TimeUnit error");

@@ -55,9 +55,7 @@ namespace Evravel.ToDoList
                 if (m_selItem <= -1 || m_selItem > m_list.Count - 1)
                     return null;
 
-                TaskListItem item = m_list[m_selItem] as TaskListItem;
-
-                return item;
+                return m_list[m_selItem] as TaskListItem;
             }
         }
         /// <summary>
@@ -494,7 +492,7 @@ namespace Evravel.ToDoList
         {
             m_scrollBar.Maximum = m_list.Count;
             m_scrollBar.LargeChange = Math.Max(m_visibleCount, 1);
-            m_scrollBar.Enabled = (((m_visibleCount - 1) < m_list.Count) ? true : false);
+            m_scrollBar.Enabled = (m_visibleCount - 1) < m_list.Count;
             m_scrollBar.Value = m_scrollValue;
             m_scrollDirty = false;
         }
@@ -502,7 +500,7 @@ namespace Evravel.ToDoList
         int GetTextPixels(string text, Graphics g, Font font)
         {
             SizeF size = g.MeasureString(text, font);
-            return (int)size.ToSize().Width;
+            return size.ToSize().Width;
         }
 
         /// <summary>
@@ -517,7 +515,7 @@ namespace Evravel.ToDoList
             if (text.Length > 20)
                 text = text.Substring(0, 20);
             if (temptext.Length < 2 || GetTextPixels(temptext, g, font) < width)   //文本总宽度小于指定宽度，退出，返回原来的返回长度
-                return (int)temptext.Length;
+                return temptext.Length;
             else
                 return GetTextWidth(text.Substring(0, text.Length - 2), width, g, font);
         }

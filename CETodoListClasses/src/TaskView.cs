@@ -41,7 +41,7 @@ namespace Evravel.ToDoList
 
                 // A matching parent and its matching children are all added, so Result is flat and
                 // holds tasks from every depth.
-                if ((bool)checktask(t, obj, obj2))
+                if (checktask(t, obj, obj2))
                 {
                     this.Result.Add(t);
                 }

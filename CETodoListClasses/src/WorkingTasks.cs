@@ -256,7 +256,7 @@ namespace Evravel.ToDoList
             // task.
             List<Task> parents = new List<Task>();
             Task currentTask=new Task();
-            string namestring = string.Empty, valuestring = string.Empty;
+            string namestring = string.Empty;
             
             try
             {
@@ -373,8 +373,7 @@ namespace Evravel.ToDoList
                             // The field comes from the last known element name. namestring is
                             // never cleared, so text that follows a field's end tag is applied to
                             // that field again.
-                            valuestring = namestring;
-                            switch (valuestring)
+                            switch (namestring)
                             {
                                 case "Begintime":
                                     currentTask.BeginTime = DateTime.Parse(xr.Value, ConstantValue.ConstCulture);

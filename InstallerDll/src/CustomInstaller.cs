@@ -65,7 +65,7 @@ namespace InstallerDll
         private Boolean PPCConnected()
         {
             // A device id of zero means no device is cradled; any other value counts as connected.
-            return (CeGetDeviceId().ToInt32() == 0) ? false : true;
+            return CeGetDeviceId().ToInt32() != 0;
         }
 
         /// <summary>

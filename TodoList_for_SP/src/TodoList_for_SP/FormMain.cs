@@ -967,7 +967,7 @@ namespace TodoList_for_SP
                         if (this.workingtasks.RootTask.SubTasks.MoveTo((Task)tv_task.SelectedNode.Parent.Nodes[tv_task.SelectedNode.Index - 1].Tag, task))
                             viewtv.MoveTo((Task)tv_task.SelectedNode.Parent.Nodes[tv_task.SelectedNode.Index - 1].Tag, task);
                     }
-                    tv_task.SelectedNode = (TreeNode)viewtv.GetNode(task);                    
+                    tv_task.SelectedNode = viewtv.GetNode(task);                    
                 }
             }
             SaveAllFiles();
@@ -994,7 +994,7 @@ namespace TodoList_for_SP
                     Task task = (Task)tv_task.SelectedNode.Tag;
                     if (this.workingtasks.RootTask.SubTasks.MoveBefore((Task)tv_task.SelectedNode.Parent.Tag, task))
                         viewtv.MoveBefore((Task)tv_task.SelectedNode.Parent.Tag, task);
-                    tv_task.SelectedNode = (TreeNode)viewtv.GetNode(task);
+                    tv_task.SelectedNode = viewtv.GetNode(task);
                 }
             }
             SaveAllFiles();
@@ -1029,7 +1029,7 @@ namespace TodoList_for_SP
                         if (this.workingtasks.RootTask.SubTasks.MoveBefore(task, (Task)tv_task.SelectedNode.Parent.Nodes[tv_task.SelectedNode.Index + 1].Tag))
                             viewtv.MoveBefore(task, (Task)tv_task.SelectedNode.Parent.Nodes[tv_task.SelectedNode.Index + 1].Tag);
                     }
-                    tv_task.SelectedNode = (TreeNode)viewtv.GetNode(task);
+                    tv_task.SelectedNode = viewtv.GetNode(task);
                 }
             }
             SaveAllFiles();
@@ -1064,7 +1064,7 @@ namespace TodoList_for_SP
                         if (this.workingtasks.RootTask.SubTasks.MoveBefore((Task)tv_task.SelectedNode.Parent.Nodes[tv_task.SelectedNode.Index - 1].Tag, task))
                             viewtv.MoveBefore((Task)tv_task.SelectedNode.Parent.Nodes[tv_task.SelectedNode.Index - 1].Tag, task);
                     }
-                    tv_task.SelectedNode = (TreeNode)viewtv.GetNode(task);
+                    tv_task.SelectedNode = viewtv.GetNode(task);
                 }
             }
             SaveAllFiles();
@@ -1383,7 +1383,7 @@ namespace TodoList_for_SP
             // Checked is set only when the list shows check boxes. Every view shown here turns
             // them off.
             if (lv_list.CheckBoxes)
-                lv.Checked = (t.DoneStatus == Task.enuStatus.Done) ? true : false;
+                lv.Checked = t.DoneStatus == Task.enuStatus.Done;
 
             if (t.DoneStatus == Task.enuStatus.Todo)
             {
@@ -1515,11 +1515,8 @@ namespace TodoList_for_SP
                     ListSearchShow();
                     formtag = FormTag.search;
                     EnumName en = (EnumName)cb_filter.SelectedItem;
-                    Task.enuTmMethod tmmethod = (Task.enuTmMethod)en.EmValue;
-                    viewmanager.Filter(strntext, Enum.ToObject(typeof(Task.enuTmMethod
-                        ), tmmethod));
-                    taskv.TaskMethod(strntext, Enum.ToObject(typeof(Task.enuTmMethod
-                        ), tmmethod));
+                    viewmanager.Filter(strntext, en.EmValue);
+                    taskv.TaskMethod(strntext, en.EmValue);
                     LoadTaskResult();
                 }
             }
@@ -1620,7 +1617,7 @@ namespace TodoList_for_SP
                     if (tv_task.SelectedNode == null) return;
                     Task t = (Task)tv_task.SelectedNode.Tag;
                     viewmanager.UnDone(t);
-                    tv_task.SelectedNode = (TreeNode)viewtv.GetNode(t);
+                    tv_task.SelectedNode = viewtv.GetNode(t);
                 }
             }
             else if (formtag == FormTag.todo)
@@ -1664,7 +1661,7 @@ namespace TodoList_for_SP
                     if (tv_task.SelectedNode == null) return;
                     Task t =(Task)tv_task.SelectedNode.Tag;
                     viewmanager.Done(t, true);
-                    tv_task.SelectedNode = (TreeNode)viewtv.GetNode(t);
+                    tv_task.SelectedNode = viewtv.GetNode(t);
                 }
             }
             else if (formtag == FormTag.todo)
@@ -1764,7 +1761,7 @@ namespace TodoList_for_SP
                     cb_place_SelectedValueChanged(null, EventArgs.Empty);
                 }
             }
-            SetUnremoveEnable(deletedTask == null ? false : true);
+            SetUnremoveEnable(deletedTask != null);
         }
 
         private void menu_TaskRemove(object sender, System.EventArgs e)
@@ -1962,7 +1959,7 @@ namespace TodoList_for_SP
                 {
                     m_addtaskbef.Enabled = false;
                     m_addtasksub.Enabled = false;
-                    SetUnremoveEnable(deletedTask == null ? false : true);
+                    SetUnremoveEnable(deletedTask != null);
                     if (lv_list.SelectedIndices.Count > 0)
                     {
                         SetMenuEnabled(true, true, false,true);
@@ -1985,7 +1982,7 @@ namespace TodoList_for_SP
                         m_addtasksub.Enabled = true;
                         m_addtaskbef.Enabled = true;
                     }
-                    SetUnremoveEnable(deletedTask == null ? false : true);
+                    SetUnremoveEnable(deletedTask != null);
                     if (tv_task.SelectedNode != null)
                     {
                         Task t = tv_task.SelectedNode.Tag as Task;
@@ -2020,7 +2017,7 @@ namespace TodoList_for_SP
             }
             else if (formtag == FormTag.todo)
             {
-                SetUnremoveEnable(deletedTask == null ? false : true);
+                SetUnremoveEnable(deletedTask != null);
                 if (lv_list.SelectedIndices.Count <= 0)
                 {
                     SetMenuEnabled(false, false, false, false);
@@ -2032,7 +2029,7 @@ namespace TodoList_for_SP
             }
             else if (formtag == FormTag.done)
             {
-                SetUnremoveEnable(deletedTask == null ? false : true);
+                SetUnremoveEnable(deletedTask != null);
                 if (lv_list.SelectedIndices.Count <= 0)
                 {
                     SetMenuEnabled(false, false, false,false);
@@ -2044,7 +2041,7 @@ namespace TodoList_for_SP
             }
             else 
             {
-                SetUnremoveEnable(deletedTask == null ? false : true);
+                SetUnremoveEnable(deletedTask != null);
                 if (lv_list.SelectedIndices.Count <= 0)
                 {
                     SetMenuEnabled(false, false, false, false);
@@ -2220,7 +2217,7 @@ namespace TodoList_for_SP
         private void lv_list_SelectedIndexChanged(object sender, EventArgs e)
         {
             if (lv_list.SelectedIndices.Count > 0)
-                Refresh((ListViewItem)lv_list.Items[lv_list.SelectedIndices[0]]);
+                Refresh(lv_list.Items[lv_list.SelectedIndices[0]]);
         }
 
         

@@ -240,14 +240,10 @@ namespace TodoList_for_SP
         private void SaveSettings()
         {
             //Gan gia tri cho constant
-            EnumName tmp = ((EnumName)(this.cb_remindunit.SelectedItem));
-            Task.enuTimeUnit tmpenu = (Task.enuTimeUnit)tmp.EmValue;
-            ConstantValue.ctRemindUnit = tmpenu;
+            ConstantValue.ctRemindUnit = (Task.enuTimeUnit)((EnumName)this.cb_remindunit.SelectedItem).EmValue;
             ConstantValue.ctRemindValue = ((ComboBoxString2Int)(this.cb_remind.SelectedItem)).No;
 
-            tmp = ((EnumName)(this.cb_intervalunit.SelectedItem));
-            tmpenu = (Task.enuTimeUnit)tmp.EmValue;
-            ConstantValue.ctTmIntervalUnit = tmpenu;
+            ConstantValue.ctTmIntervalUnit = (Task.enuTimeUnit)((EnumName)this.cb_intervalunit.SelectedItem).EmValue;
             ConstantValue.ctTmIntervalValue = ((ComboBoxString2Int)(this.cb_intevalvalue.SelectedItem)).No;
 
             ConstantValue.FactorImpotant = ((ComboBoxString2Int)(this.cb_factor.SelectedItem)).No;
