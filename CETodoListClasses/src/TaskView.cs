@@ -19,18 +19,18 @@ namespace Evravel.ToDoList
 
         #region Tools
 /// <summary>
-/// for compare,*** obj can be null
+/// for compare,*** condition can be null
 /// </summary>
 /// <param name="t"></param>
-/// <param name="obj" ></param>
+/// <param name="condition" ></param>
 /// <returns></returns>
-        delegate bool ChecktaskExe(Task t, object obj1, object obj2);
+        delegate bool ChecktaskExe(Task t, object condition, object filter);
 
         /// <summary>
         /// Depth-first walk that adds matching tasks to Result. A task marked deleted is skipped
         /// along with all its subtasks, even ones that would match.
         /// </summary>
-        private void StatusTravering(TaskTree tasktree, ChecktaskExe checktask, object obj, object obj2)
+        private void StatusTravering(TaskTree tasktree, ChecktaskExe checktask, object condition, object filter)
         {
             foreach (Task t in tasktree)
             {
@@ -41,31 +41,31 @@ namespace Evravel.ToDoList
 
                 // A matching parent and its matching children are all added, so Result is flat and
                 // holds tasks from every depth.
-                if (checktask(t, obj, obj2))
+                if (checktask(t, condition, filter))
                 {
                     this.Result.Add(t);
                 }
                 if (t.SubTasks.Count != 0)
                 {
-                    this.StatusTravering(t.SubTasks, checktask, obj, obj2);
+                    this.StatusTravering(t.SubTasks, checktask, condition, filter);
                 }
             }
         }
 
         /// <summary>
-        /// With obj null only the name is matched. Otherwise the reminder method must match too.
-        /// obj2 must be a non-null string; an empty string matches every name.
+        /// With method null only the name is matched. Otherwise the reminder method must match too.
+        /// filter must be a non-null string; an empty string matches every name.
         /// </summary>
-        private bool TaskFilterCheck(Task t, object obj, object obj2)
+        private bool TaskFilterCheck(Task t, object method, object filter)
         {
-            if (obj == null)
+            if (method == null)
             {
-                return t.Name.ToLower().IndexOf(((string)obj2).ToLower()) >= 0;
+                return t.Name.ToLower().IndexOf(((string)filter).ToLower()) >= 0;
             }
             else
             {
-                return (t.TmMethod == (Task.enuTmMethod)obj
-                    && (t.Name.ToLower().IndexOf(((string)obj2).ToLower()) >= 0));
+                return (t.TmMethod == (Task.enuTmMethod)method
+                    && (t.Name.ToLower().IndexOf(((string)filter).ToLower()) >= 0));
             }
         }
 
@@ -73,30 +73,30 @@ namespace Evravel.ToDoList
         /// A null place or a place with an empty name means any place. Otherwise Place is compared
         /// by reference, so an equal place loaded as a separate object does not match.
         /// </summary>
-        private bool TodoCheck(Task t, object obj, object obj2)
+        private bool TodoCheck(Task t, object place, object filter)
         {
-            if (obj == null || ((Place)obj).Name == "")   //if any place
+            if (place == null || ((Place)place).Name == "")   //if any place
             {
                 return t.DoneStatus == Task.enuStatus.Todo;
             }
             else              //place is set
             {
                 return t.DoneStatus == Task.enuStatus.Todo
-                    && t.Place == (Place)obj; //because any place using true
+                    && t.Place == (Place)place; //because any place using true
             }
         }
 
-        private bool DoneCheck(Task t, object obj, object obj2)
+        private bool DoneCheck(Task t, object place, object filter)
         {
-            if (obj == null || ((Place)obj).Name == "")   //if any place
+            if (place == null || ((Place)place).Name == "")   //if any place
             {
                 return t.DoneStatus == Task.enuStatus.Done;
             }
             else              //place is set
             {
                 return (t.DoneStatus == Task.enuStatus.Done
-                    && t.Place.Key == ((Place)obj).Key                    //because any place using true
-                && (t.Name.ToLower().IndexOf(((string)obj2).ToLower()) >= 0));
+                    && t.Place.Key == ((Place)place).Key                    //because any place using true
+                && (t.Name.ToLower().IndexOf(((string)filter).ToLower()) >= 0));
             }
         }
 
@@ -105,7 +105,7 @@ namespace Evravel.ToDoList
         /// </summary>
         /// <param name="t"></param>
         /// <returns></returns>
-        private bool NotifyCheck(Task t,object obj,object obj2)
+        private bool NotifyCheck(Task t,object condition,object filter)
         {
             if ((t.DoneStatus == Task.enuStatus.Done)
                 || (t.TmMethod == Task.enuTmMethod.once))

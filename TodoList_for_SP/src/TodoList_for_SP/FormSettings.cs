@@ -66,15 +66,15 @@ namespace TodoList_for_SP
             Control c = (Control)sender;
 
             // Half the client height, minus 10. With a height of 180 this gives 80.
-            int tmp1 = (this.ClientSize.Height >> 1) - 10;
-            int tmp2 = GetPositionTop(c);
-            // tmp3 is the scroll offset that would place the control at tmp1. tmp4 is the bottom
-            // of the view at that offset.
-            int tmp3 = tmp2 - tmp1;
-            int tmp4 = tmp3 + this.ClientSize.Height;
+            int middle = (this.ClientSize.Height >> 1) - 10;
+            int top = GetPositionTop(c);
+            // offset is the scroll offset that would place the control at middle. bottom is the
+            // bottom of the view at that offset.
+            int offset = top - middle;
+            int bottom = offset + this.ClientSize.Height;
 
             // The control is near the top, so p_back is pinned to offset 0.
-            if (tmp3 < 0)
+            if (offset < 0)
             {
                 p_back.Top = 0;
                 vScrollBar1.Value = p_back.Top;
@@ -82,14 +82,14 @@ namespace TodoList_for_SP
             }
             // Scrolling that far would show space past the end of p_back, so p_back is pinned so
             // that its bottom edge meets the form's bottom edge, or at the top when it all fits.
-            if (tmp4 > p_back.Height)
+            if (bottom > p_back.Height)
             {
                 p_back.Top = -Math.Max(p_back.Height - this.ClientSize.Height, 0);
                 vScrollBar1.Value = -p_back.Top;
                 return;
             }
-            p_back.Top = -tmp3;
-            vScrollBar1.Value = tmp3;
+            p_back.Top = -offset;
+            vScrollBar1.Value = offset;
         }
 
         /// <summary>
