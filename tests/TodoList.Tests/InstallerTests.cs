@@ -9,7 +9,7 @@ using Xunit;
 namespace TodoList.Tests
 {
     /// <summary>
-    /// Job 10: the installer's BeforeInstall, with the ActiveSync stand-in set up as the README does.
+    /// The installer's BeforeInstall, with the ActiveSync stand-in set up as the README does.
     /// </summary>
     public class InstallerTests : IDisposable
     {

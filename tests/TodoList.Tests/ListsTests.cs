@@ -10,7 +10,7 @@ using Task = Evravel.ToDoList.Task;
 namespace TodoList.Tests
 {
     /// <summary>
-    /// Jobs 3 and 4: the search, and the To Todo List and To Done List views.
+    /// The search, and the To Todo List and To Done List views.
     /// </summary>
     public class ListsTests : IDisposable
     {

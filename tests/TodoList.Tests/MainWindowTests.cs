@@ -11,7 +11,7 @@ using Task = Evravel.ToDoList.Task;
 namespace TodoList.Tests
 {
     /// <summary>
-    /// The task tree (job 2) and the task editor (FormTask), through the main window's menus.
+    /// The task tree and the task editor (FormTask), through the main window's menus.
     /// </summary>
     public class MainWindowTests : IDisposable
     {

@@ -10,7 +10,7 @@ using Xunit;
 namespace TodoList.Tests
 {
     /// <summary>
-    /// Jobs 8 and 9: Load, About... and Help from the main window's menu.
+    /// Load, About... and Help from the main window's menu.
     /// </summary>
     public class MenuTests : IDisposable
     {

@@ -9,7 +9,7 @@ using Xunit;
 namespace TodoList.Tests
 {
     /// <summary>
-    /// Jobs 5 and 6: Places... (and [New Place...] in the task editor), and Settings...
+    /// Places... (and [New Place...] in the task editor), and Settings...
     /// </summary>
     public class PlacesSettingsTests : IDisposable
     {

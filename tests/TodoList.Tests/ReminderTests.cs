@@ -9,7 +9,7 @@ using Task = Evravel.ToDoList.Task;
 namespace TodoList.Tests
 {
     /// <summary>
-    /// Job 7: reminders from the main window to NotifyForm and back.
+    /// Reminders from the main window to NotifyForm and back.
     /// </summary>
     public class ReminderTests
     {

@@ -8,7 +8,7 @@ using Task = Evravel.ToDoList.Task;
 namespace TodoList.Tests
 {
     /// <summary>
-    /// The rules of the task tree (job 2) and the file it is kept in.
+    /// The rules of the task tree and the file it is kept in.
     /// </summary>
     public class TaskTreeTests
     {
