@@ -10,7 +10,7 @@ using Xunit;
 namespace TodoList.Tests
 {
     /// <summary>
-    /// Job 1: the start, the Register screen and the trial.
+    /// The start, the Register screen and the trial.
     /// </summary>
     public class StartTests
     {
@@ -36,6 +36,9 @@ namespace TodoList.Tests
             Assert.Equal("Tasks", Ui.Get(main, () => main.Text));
             Assert.Equal(TodoGlobal.Version.Beta, TodoGlobal.version);
 
+            // As a user would, once the window has come up: Mono can hang closing a window it
+            // has only just drawn.
+            Thread.Sleep(1000);
             Ui.Click(main, "m_exit");
             Assert.True(program.Join(20000));
             Assert.True(File.Exists(Path.Combine(Ui.SaveFolder, "AllTasks.xml")));

@@ -20,24 +20,39 @@ namespace TodoList_for_SP
             List<ProcessEntry> entries = new List<ProcessEntry>();
             foreach (Process p in Process.GetProcesses())
             {
-                ProcessEntry entry = new ProcessEntry();
-                entry.ProcessID = p.Id;
-                entry.ExeFile = p.ProcessName + ".exe";
-                string cmdline = "/proc/" + p.Id + "/cmdline";
-                if (p.ProcessName.StartsWith("mono") && File.Exists(cmdline))
+                try
                 {
-                    foreach (string arg in File.ReadAllText(cmdline).Split('\0'))
-                    {
-                        if (arg.EndsWith(".exe", StringComparison.OrdinalIgnoreCase))
-                        {
-                            entry.ExeFile = Path.GetFileName(arg);
-                            break;
-                        }
-                    }
+                    entries.Add(GetEntry(p));
                 }
-                entries.Add(entry);
+                catch (InvalidOperationException)
+                {
+                    // The process ended after the list was taken.
+                }
+                catch (IOException)
+                {
+                }
             }
             return entries.ToArray();
+        }
+
+        static ProcessEntry GetEntry(Process p)
+        {
+            ProcessEntry entry = new ProcessEntry();
+            entry.ProcessID = p.Id;
+            entry.ExeFile = p.ProcessName + ".exe";
+            string cmdline = "/proc/" + p.Id + "/cmdline";
+            if (p.ProcessName.StartsWith("mono") && File.Exists(cmdline))
+            {
+                foreach (string arg in File.ReadAllText(cmdline).Split('\0'))
+                {
+                    if (arg.EndsWith(".exe", StringComparison.OrdinalIgnoreCase))
+                    {
+                        entry.ExeFile = Path.GetFileName(arg);
+                        break;
+                    }
+                }
+            }
+            return entry;
         }
     }
 }
