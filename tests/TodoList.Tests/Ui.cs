@@ -34,16 +34,28 @@ namespace TodoList.Tests
             // The UI thread must not touch this class's statics while this constructor waits.
             ManualResetEvent ready = new ManualResetEvent(false);
             Control control = null;
+            Exception error = null;
             Thread t = new Thread(delegate ()
             {
-                control = new Control();
-                IntPtr handle = control.Handle;
+                try
+                {
+                    control = new Control();
+                    IntPtr handle = control.Handle;
+                }
+                catch (Exception e)
+                {
+                    error = e;
+                }
                 ready.Set();
-                Application.Run();
+                if (error == null)
+                    Application.Run();
             });
             t.IsBackground = true;
             t.Start();
             ready.WaitOne();
+            // Mono's Windows Forms can fail to open the display; the run then fails, not hangs.
+            if (error != null)
+                throw new Exception("the UI thread did not start: " + error.Message, error);
             pump = control;
         }
 
